@@ -378,9 +378,7 @@ public class GameManager : UIManager
         if (CrystalsManager.GetCrystalsCount() >= 1)
         {
             CrystalsManager.ChangeCrystalsCount(-1);
-            // This throws if nothing is subscribed to OnRecieveBonus. The crystal has already been
-            // taken by then.
-            OnRecieveBonus();
+            OnRecieveBonus?.Invoke();
             ObjectFinder.GetOrbitalSupportButtonHelper().ResetCooldown();
             ChangeMode(UIScreen.UIScreenType.GameMainUI);
         }
@@ -779,8 +777,8 @@ public class GameManager : UIManager
         timerPanel = GameObject.Find("TimerGroup");
         if (timerPanel != null)
         {
-            timerPanel.SetActive(false);
             timerText = timerPanel.GetComponentInChildren<Text>();
+            timerPanel.SetActive(false);
         }
         playerSpawner = ObjectFinder.GetPlayerSpawner();
 

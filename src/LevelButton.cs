@@ -141,7 +141,7 @@ public class LevelButton : MonoBehaviour
 				PlayerPrefs.Save();
 				// These modes load the scene directly. Any other mode stores the scene name and
 				// starts hosting a server.
-				if (gameMode == "single" || gameMode == "singleAssult" || gameMode == "training")
+				if (gameMode == "single" || gameMode == "singleAssault" || gameMode == "training")
 				{
 					SceneLoader.LoadLevel(sceneName);
 				}

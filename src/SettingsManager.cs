@@ -1,0 +1,7 @@
+/// <summary>
+/// The player's settings.
+/// </summary>
+public static class SettingsManager
+{
+    public static bool enableSounds = true;
+}
