@@ -18,6 +18,12 @@ namespace UnityEngine
         /// <summary>Builds the scene of the given name; set by the host.</summary>
         public static Action<string> SceneBuilder;
 
+        /// <summary>The roots of the scene, for the host to show.</summary>
+        public static IEnumerable<GameObject> Roots
+        {
+            get { return roots.ToList(); }
+        }
+
         /// <summary>The keys that Input.GetKey reports as held.</summary>
         public static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
 

@@ -38,8 +38,9 @@ namespace UnityEngine
         /// <summary>Prints the call; a runnable argument is run at once.</summary>
         T Print<T>(string member, object[] args)
         {
-            Console.WriteLine("Android: " + name + "." + member + "(" + string.Join(", ", args.Select(a => a is AndroidJavaRunnable ? "runnable" : a)) + ")");
-            foreach (AndroidJavaRunnable run in args.OfType<AndroidJavaRunnable>())
+            string call = args == null ? "" : "(" + string.Join(", ", args.Select(a => a is AndroidJavaRunnable ? "runnable" : a)) + ")";
+            Console.WriteLine("Android: " + name + "." + member + call);
+            foreach (AndroidJavaRunnable run in (args ?? new object[0]).OfType<AndroidJavaRunnable>())
             {
                 run();
             }
@@ -47,13 +48,13 @@ namespace UnityEngine
             {
                 return (T)(object)new AndroidJavaObject(member);
             }
-            return typeof(T) == typeof(string) && args.Length == 0 ? (T)(object)member : default(T);
+            return typeof(T) == typeof(string) && args == null ? (T)(object)member : default(T);
         }
 
         public T Call<T>(string method, params object[] args) { return Print<T>(method, args); }
         public void Call(string method, params object[] args) { Print<object>(method, args); }
         public T CallStatic<T>(string method, params object[] args) { return Print<T>(method, args); }
-        public T GetStatic<T>(string field) { return Print<T>(field, new object[0]); }
+        public T GetStatic<T>(string field) { return Print<T>(field, null); }
 
         public override string ToString() { return name; }
     }
