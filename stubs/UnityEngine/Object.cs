@@ -282,7 +282,7 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
 
-        public Transform parent { get { return parentTransform; } set { SetParent(value); } }
+        public Transform parent { get { return parentTransform; } }
         public int childCount { get { return children.Count; } }
 
         public void SetParent(Transform value)

@@ -83,7 +83,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
