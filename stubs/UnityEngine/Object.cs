@@ -60,9 +60,8 @@ namespace UnityEngine
             {
                 return;
             }
-            go.transform.SetParent(null);
-            Engine.roots.Remove(go);
             go.MarkDestroyed();
+            go.transform.SetParent(null);
             Engine.Sync(go);
         }
 
