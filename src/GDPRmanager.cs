@@ -58,6 +58,8 @@ public class GDPRmanager : MonoBehaviour
     public void GDPRdeclined()
     {
         GDPRconsentMain.DeactivateScreen();
+        GDPRconsentNo.ActivateScreen();
+        GDPRconsentNo.Localize();
         SetConcentStatusInstance(ConsentStatus.declined);
     }
 

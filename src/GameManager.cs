@@ -709,7 +709,7 @@ public class GameManager : UIManager
 
     private void UpdateTimer()
     {
-        if (timeLeft <= 0)
+        if (timeLeft <= 0 || gameOver)
         {
             return;
         }

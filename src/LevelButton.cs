@@ -157,11 +157,11 @@ public class LevelButton : MonoBehaviour
 		else
         {
 			Debug.Log("该关卡已未解锁");
-			// Only one free unlock is allowed per day, compared by day of the month only. -1 means
-			// it has never been used.
+			// Only one free unlock is allowed per day, compared by the whole date (year * 1000 + day
+			// of the year). -1 means it has never been used.
 			int day = PlayerPrefs.GetInt("freeLevelSaveDay", -1);
 
-			int nowday = System.DateTime.Now.Day;
+			int nowday = System.DateTime.Now.Year * 1000 + System.DateTime.Now.DayOfYear;
 
 			if (day != nowday)
 			{
@@ -242,9 +242,9 @@ public class LevelButton : MonoBehaviour
 	void callBack_sbkhss(string id)
 	{
 		Debug.Log("oms 视频完成  " + this.sceneName);
-		// Stores today's day and writes 1 (unlocked, zero stars), then UpdateButton redraws the
+		// Stores today's date and writes 1 (unlocked, zero stars), then UpdateButton redraws the
 		// lock and stars.
-		PlayerPrefs.SetInt("freeLevelSaveDay", System.DateTime.Now.Day);
+		PlayerPrefs.SetInt("freeLevelSaveDay", System.DateTime.Now.Year * 1000 + System.DateTime.Now.DayOfYear);
 		PlayerPrefs.SetInt(this.sceneName, 1);
 		UpdateButton();
 	}

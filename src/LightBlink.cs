@@ -14,6 +14,7 @@ public class LightBlink : MonoBehaviour {
 	}
 	void OnDisable(){
 		StopAllCoroutines();
+		courWork = false;
 	}
 	/// <summary>
 	/// Waits blinkSpeed seconds, turns the light on, waits again, then turns it off. It then starts

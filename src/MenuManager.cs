@@ -127,12 +127,12 @@ public class MenuManager : UIManager {
     {
         SDKManager.Instance.ShowVideo((suc) =>
           {
-              // The success flag is ignored here, so this path pays 20 crystals even on failure.
-              // On top of that, the game manager's own ShowAd runs as well.
-              watchVideoCallBack_sbkhss("1");
+              if (suc)
+              {
+                  watchVideoCallBack_sbkhss("1");
+              }
           }
             , "1");
-        ObjectFinder.GetGameManager().ShowAd(type); 
     }
 
     protected IEnumerator ShowFlashEffect(Image image)
@@ -462,14 +462,13 @@ public class MenuManager : UIManager {
     /// </summary>
     public void getFreeDiamond()
     {
-        // Both keys default to -1 on first run, which can never equal a day of the month (1–31),
+        // Both keys default to -1 on first run, which can never equal a date,
         // so the first call always takes the reset branch.
         int day = PlayerPrefs.GetInt("freeMoneySaveDay", -1);
         int count = PlayerPrefs.GetInt("freeMoneySaveCount", -1);
 
-        // Only the day of the month is compared, not the full date. A player who last claimed on
-        // the 5th and returns on the 5th of a later month keeps that old count.
-        int currentDay = System.DateTime.Now.Day;
+        // The whole date is compared, as year * 1000 + day of the year.
+        int currentDay = System.DateTime.Now.Year * 1000 + System.DateTime.Now.DayOfYear;
         Debug.Log("currentDay  = " + System.DateTime.UtcNow.Day);
 
 
@@ -589,8 +588,7 @@ public class MenuManager : UIManager {
     {
         SDKManager.Instance.ShowVideo((suc) =>
         {
-            // Crystals are granted only when the SDK reports success. This differs from ShowAd,
-            // whose callback grants them whatever the result.
+            // Crystals are granted only when the SDK reports success.
             if (suc)
             {
                 watchVideoCallBack_sbkhss("");

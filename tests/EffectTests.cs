@@ -26,6 +26,13 @@ public class EffectTests : GameTest
         Assert.Equal(0, light.intensity);
         Engine.Run(1f);
         Assert.Equal(1, light.intensity);
+
+        light.gameObject.SetActive(false);
+        light.gameObject.SetActive(true);
+        Engine.Run(1.1f);
+        Assert.Equal(1, light.intensity);
+        Engine.Run(1f);
+        Assert.Equal(0, light.intensity);
     }
 
     [Fact]

@@ -200,6 +200,12 @@ public class LevelTests : GameTest
 
         game.SetUpTimer(0);
         Assert.Null(GameObject.Find("TimerGroup"));
+
+        game = LoadLevel();
+        game.SetUpTimer(5);
+        Find<CharacterStats>("Base0").ApplyDamage(100);
+        Engine.Run(6f);
+        Assert.False(game.Win);
     }
 
     [Fact]

@@ -226,6 +226,10 @@ public class MenuTests : GameTest
 
         new GameObject("AdManager").AddComponent<AdManager>().ShowVideoAds();
         Assert.Equal(1, CrystalsManager.GetCrystalsCount());
+
+        SDKManager.Instance.VideoCompletes = false;
+        menu.ShowAd("crystals");
+        Assert.Equal(1, CrystalsManager.GetCrystalsCount());
     }
 
     [Fact]
