@@ -423,15 +423,15 @@ public class GameManager : UIManager
         }
 
         int score = ScoreManager.GetScore();
-        int crystats = 0;
+        int crystals = 0;
 
         if (score >= scoreToCrystalsPrice && crystalsGiven == false)
         {
-            crystats = score / (int)scoreToCrystalsPrice;
-            GetCrystals(crystats);
+            crystals = score / (int)scoreToCrystalsPrice;
+            GetCrystals(crystals);
             crystalsGiven = true;
         }
-        return crystats;
+        return crystals;
     }
 
     public bool GetRestartButtonStatus()

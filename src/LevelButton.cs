@@ -216,7 +216,7 @@ public class LevelButton : MonoBehaviour
 		 {
 			 if (suc)
 			 {
-				 callBack_sbkhss("1");
+				 watchVideoCallBack("1");
 			 }
 
 		 }, "1");
@@ -239,7 +239,7 @@ public class LevelButton : MonoBehaviour
 
 	}
 
-	void callBack_sbkhss(string id)
+	void watchVideoCallBack(string id)
 	{
 		Debug.Log("oms 视频完成  " + this.sceneName);
 		// Stores today's date and writes 1 (unlocked, zero stars), then UpdateButton redraws the

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class LightBlink : MonoBehaviour {
 	float lightOffIntensity = 0f;
-	float llightOnIntensity = 1f;
+	float lightOnIntensity = 1f;
 	float blinkSpeed = 1f;
 	bool courWork = false;
 	float waitTime;
@@ -29,7 +29,7 @@ public class LightBlink : MonoBehaviour {
 					waitTime += Time.deltaTime;
 					yield return null;
 				}
-				this.GetComponent<Light>().intensity = llightOnIntensity;
+				this.GetComponent<Light>().intensity = lightOnIntensity;
 				waitTime = 0f;
 				while(waitTime < blinkSpeed){
 					waitTime += Time.deltaTime;

@@ -11,7 +11,7 @@ public class LocalisationManager : MonoBehaviour
 	GameObject translatableText;
 	GameObject[] translatableTexts;
 	Text[] allTexts;
-	string correntKey;
+	string translation;
 	string currentLang = string.Empty;
 
 	/// <summary>
@@ -31,12 +31,12 @@ public class LocalisationManager : MonoBehaviour
 		foreach (GameObject go in translatableTexts)
 		{
 			try {
-				correntKey = LanguageManager.Instance.GetTextValue(go.name);
+				translation = LanguageManager.Instance.GetTextValue(go.name);
 
-				if (correntKey != null)
+				if (translation != null)
 				{
 					// access text GameObject's Text component and change its value
-					go.GetComponent<Text>().text = correntKey;
+					go.GetComponent<Text>().text = translation;
 				}
 			}
 			catch
@@ -59,12 +59,12 @@ public class LocalisationManager : MonoBehaviour
 			{
 				try
 				{
-					correntKey = LanguageManager.Instance.GetTextValue(text.name);
+					translation = LanguageManager.Instance.GetTextValue(text.name);
 
-					if (correntKey != null)
+					if (translation != null)
 					{
 						// access text GameObject's Text component and change its value
-						text.text = correntKey;
+						text.text = translation;
 					}
 				}
 				catch
@@ -79,12 +79,12 @@ public class LocalisationManager : MonoBehaviour
 
 		LanguageManager.Instance.ChangeLanguage(currentLang);
 
-		correntKey = LanguageManager.Instance.GetTextValue(key);
+		translation = LanguageManager.Instance.GetTextValue(key);
 
 		// A missing key gives an empty string rather than null.
-		if (correntKey != null)
+		if (translation != null)
 		{
-			return correntKey;
+			return translation;
 		}
 		else
 		{

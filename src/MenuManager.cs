@@ -129,7 +129,7 @@ public class MenuManager : UIManager {
           {
               if (suc)
               {
-                  watchVideoCallBack_sbkhss("1");
+                  watchVideoCallBack("1");
               }
           }
             , "1");
@@ -591,13 +591,13 @@ public class MenuManager : UIManager {
             // Crystals are granted only when the SDK reports success.
             if (suc)
             {
-                watchVideoCallBack_sbkhss("");
+                watchVideoCallBack("");
             }
          }
         , "1");
 
     }
-    public void watchVideoCallBack_sbkhss(string id)
+    public void watchVideoCallBack(string id)
     {
         Debug.Log("获取免费水晶");
         toastText("恭喜获得20水晶！");
