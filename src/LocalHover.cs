@@ -6,7 +6,6 @@ public class LocalHover : MonoBehaviour
 	public float hoverDiap = 0.5f;
 	float currentLerpTime = 0f;
 	float offset = 0f;
-	float targetOffset;
 	Vector3 targetPosition;
 
 	void OnEnable()
@@ -21,9 +20,7 @@ public class LocalHover : MonoBehaviour
 		// on local y, so its movement lags and stays smaller than hoverDiap.
 		if (currentLerpTime > 2 * Mathf.PI) currentLerpTime = 0f;
 
-		float targetOffset = Mathf.Sin(currentLerpTime) * hoverDiap;
-
-		offset = targetOffset;
+		offset = Mathf.Sin(currentLerpTime) * hoverDiap;
 
 		targetPosition = new Vector3(transform.localPosition.x, offset, transform.localPosition.z);
 

@@ -102,7 +102,7 @@ public class LocalisationManager : MonoBehaviour
 			// the "LocalisationManager" prefab in Resources and keeps it across scene loads.
 			if (_instance == null)
 			{
-				_instance = (LocalisationManager)FindObjectOfType(typeof(LocalisationManager));
+				_instance = FindObjectOfType<LocalisationManager>();
 
 				if (_instance == null)
 				{

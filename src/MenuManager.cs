@@ -428,7 +428,7 @@ public class MenuManager : UIManager {
 	{
 		base.FindComponents();
 		EventSystem = GameObject.Find ("EventSystem");
-        adManager = FindObjectOfType(typeof(AdManager)) as AdManager;
+        adManager = FindObjectOfType<AdManager>();
         clickSource = GetComponent<AudioSource> () ;
     }
 
@@ -530,7 +530,7 @@ public class MenuManager : UIManager {
     private void toastText(object str)
     {
       
-        AndroidJavaObject currentActivity = (new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity"));
+        AndroidJavaObject currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaClass Toast = new AndroidJavaClass("android.widget.Toast");
         AndroidJavaObject context = currentActivity.Call<AndroidJavaObject>("getApplicationContext");
         currentActivity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
