@@ -112,12 +112,12 @@ public class GameManager : UIManager
         yield return null;
         // A networked match outside the lobby starts on the respawn screen with no cooldown. The
         // lobby goes straight to the main UI, and offline play uses the PvE respawn screen.
-        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "lobby" && BeardedManStudios.Network.Networking.PrimarySocket != null)
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "lobby" && Networking.PrimarySocket != null)
         {
             ChangeMode(UIScreen.UIScreenType.GameRespawnUI);
             ObjectFinder.GetRespawnUi().StartCooldown(0);
         }
-        else if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "lobby" && BeardedManStudios.Network.Networking.PrimarySocket != null)
+        else if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "lobby" && Networking.PrimarySocket != null)
         {
             ChangeMode(UIScreen.UIScreenType.GameMainUI);
         }
@@ -127,7 +127,7 @@ public class GameManager : UIManager
         }
         // Offline only: the tutorial screen replaces the PvE respawn screen while any tutorial is
         // still unseen.
-        if (BeardedManStudios.Network.Networking.PrimarySocket == null && tm!=null && tm.AllTutorialsShown() == false)
+        if (Networking.PrimarySocket == null && tm!=null && tm.AllTutorialsShown() == false)
         {
             ChangeMode(UIScreen.UIScreenType.GameTutorialUI);
         }
